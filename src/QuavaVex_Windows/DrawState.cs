@@ -1,0 +1,9 @@
+namespace App.Rendering
+{
+	internal enum DrawState
+	{
+		Center,
+		Inside,
+		Outside
+	}
+}
