@@ -1,3 +1,4 @@
+using System;
 using System.Drawing;
 using App.Rendering;
 using Rendering;
@@ -9,7 +10,7 @@ namespace QuavaVex.Tests
     {
         private static readonly Rectangle Shape = new Rectangle(30, 30, 40, 40);
 
-        private static Bitmap Draw(System.Action<Graphics> draw)
+        private static Bitmap Draw(Action<Graphics> draw)
         {
             var bitmap = new Bitmap(120, 120);
             using (var graphics = Graphics.FromImage(bitmap))
