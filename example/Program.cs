@@ -33,6 +33,7 @@ namespace QuavaVex.Example
             var panel = new Panel { Dock = DockStyle.Fill, BackColor = Color.White };
             var grid = new PropertyGrid { Dock = DockStyle.Left, Width = 260, SelectedObject = settings };
             grid.PropertyValueChanged += (sender, e) => panel.Invalidate();
+            panel.Resize += (sender, e) => panel.Invalidate();
             panel.Paint += (sender, e) =>
             {
                 var rect = new Rectangle(40, 40, panel.ClientSize.Width - 100, panel.ClientSize.Height - 100);
