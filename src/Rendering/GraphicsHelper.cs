@@ -20,19 +20,19 @@ namespace Rendering {
         }
 
         public static SizeF MeasureTextWithDc(object text, object font, SizeF layoutArea, StringFormat format = null) {
-            IntPtr ptr1 = IntPtr.Zero;
+            IntPtr hdc = IntPtr.Zero;
             Graphics g = null;
 
             try {
-                ptr1 = GetDC(IntPtr.Zero);
-                g = (Graphics)GraphicsFromHdc(ptr1);
+                hdc = GetDC(IntPtr.Zero);
+                g = (Graphics)GraphicsFromHdc(hdc);
                 SetPixelOffsetMode(g, System.Drawing.Drawing2D.PixelOffsetMode.HighQuality);
-                return MeasureString2(g, text, font, layoutArea, format);
+                return MeasureString(g, text, font, layoutArea, format);
             } finally {
                 if (g != null) DisposeGraphics(g);
 
-                if (HandlesDiffer(ptr1, IntPtr.Zero)) {
-                    ReleaseDC(IntPtr.Zero, ptr1);
+                if (HandlesDiffer(hdc, IntPtr.Zero)) {
+                    ReleaseDC(IntPtr.Zero, hdc);
                 }
             }
         }
@@ -55,7 +55,7 @@ namespace Rendering {
             AddArcToPath(roundPath, arc, 0f, 90f);
             arc.X = rect.X;
             AddArcToPath(roundPath, arc, 90f, 90f);
-            CloseFigure2(roundPath);
+            CloseFigure(roundPath);
             return roundPath;
         }
 
@@ -67,20 +67,20 @@ namespace Rendering {
             }
 
             System.Drawing.Drawing2D.GraphicsPath path = null;
-            Bitmap bitmap1 = null;
+            Bitmap shadow = null;
 
             try {
                 path = (System.Drawing.Drawing2D.GraphicsPath)CreatePath(rect, radius);
-                bitmap1 = ShadowRenderer.RenderShadow(path, shadowColor, shadowSize);
+                shadow = ShadowRenderer.RenderShadow(path, shadowColor, shadowSize);
 
                 Rectangle r = InflateRectangle(rect, shadowSize);
                 r.Offset(offsetX, offsetY);
 
-                DrawImage(graphics, bitmap1, r.Location);
-                DrawPath2(graphics, path, (Brush)brush, (PenWrapper)penWrapper);
+                DrawImage(graphics, shadow, r.Location);
+                DrawPath(graphics, path, (Brush)brush, (PenWrapper)penWrapper);
             } finally {
                 if (path != null) DisposePath(path);
-                if (bitmap1 != null) DisposeImage(bitmap1);
+                if (shadow != null) DisposeImage(shadow);
             }
         }
 
@@ -88,13 +88,13 @@ namespace Rendering {
             var path = (System.Drawing.Drawing2D.GraphicsPath)CreatePath(r, radius);
 
             try {
-                DrawPath2(graphics, path, brush, penWrapper);
+                DrawPath(graphics, path, brush, penWrapper);
             } finally {
                 if (path != null) DisposeObject(path);
             }
         }
 
-        public static void DrawPath2(object graphics, object path, Brush brush = null, PenWrapper penWrapper = null) {
+        public static void DrawPath(object graphics, object path, Brush brush = null, PenWrapper penWrapper = null) {
             if (penWrapper != null && IsOptionsSet(penWrapper) && IsEnabled(penWrapper)) {
                 DrawPathWithPen(graphics, GetPen(penWrapper), path);
             }
@@ -122,7 +122,7 @@ namespace Rendering {
             }
 
             public static Bitmap RenderShadow(object path, Color color, int radius = 5) {
-                Rectangle r = ComputeBounds(path, radius, out var r2, out var diameter);
+                Rectangle r = ComputeBounds(path, radius, out var pathBounds, out var diameter);
                 Bitmap imgTemp = new Bitmap(r.Width, r.Height);
                 if (color.A == 0) return imgTemp;
 
@@ -133,7 +133,7 @@ namespace Rendering {
 
                 try {
                     matrix = new System.Drawing.Drawing2D.Matrix();
-                    TranslateMatrix(matrix, -r2.X + diameter, -r2.Y + diameter);
+                    TranslateMatrix(matrix, -pathBounds.X + diameter, -pathBounds.Y + diameter);
                     pathTemp = (System.Drawing.Drawing2D.GraphicsPath)ClonePath(path);
                     TransformPath(pathTemp, matrix);
 
@@ -141,7 +141,7 @@ namespace Rendering {
                     gTemp = (Graphics)GraphicsFromImage(imgTemp);
                     SetSmoothingMode(gTemp, System.Drawing.Drawing2D.SmoothingMode.HighQuality);
                     SetPixelOffsetMode(gTemp, System.Drawing.Drawing2D.PixelOffsetMode.HighQuality);
-                    FillPath2(gTemp, brush, pathTemp);
+                    FillPath(gTemp, brush, pathTemp);
                 } finally {
                     if (gTemp != null) DisposeGraphics(gTemp);
                     if (brush != null) DisposeBrush(brush);
@@ -278,7 +278,7 @@ namespace Rendering {
 
             internal static void SetPixelOffsetMode(object graphics, System.Drawing.Drawing2D.PixelOffsetMode mode) => ((Graphics)graphics).PixelOffsetMode = mode;
 
-            internal static void FillPath2(object graphics, object brush, object path) => ((Graphics)graphics).FillPath((Brush)brush, (System.Drawing.Drawing2D.GraphicsPath)path);
+            internal static void FillPath(object graphics, object brush, object path) => ((Graphics)graphics).FillPath((Brush)brush, (System.Drawing.Drawing2D.GraphicsPath)path);
 
             internal static void DisposeGraphics(object graphics) => ((Graphics)graphics).Dispose();
 
@@ -334,7 +334,7 @@ namespace Rendering {
 
         internal static void SetPixelOffsetMode(object graphics, System.Drawing.Drawing2D.PixelOffsetMode mode) => ((Graphics)graphics).PixelOffsetMode = mode;
 
-        internal static SizeF MeasureString2(object graphics, object text, object font, SizeF layoutArea, object format) => ((Graphics)graphics).MeasureString((string)text,
+        internal static SizeF MeasureString(object graphics, object text, object font, SizeF layoutArea, object format) => ((Graphics)graphics).MeasureString((string)text,
             (Font)font, layoutArea, (StringFormat)format);
 
         internal static void DisposeGraphics(object graphics) => ((Graphics)graphics).Dispose();
@@ -352,7 +352,7 @@ namespace Rendering {
         internal static void AddArcToPath(object path, Rectangle rect, float startAngle, float sweepAngle) => ((System.Drawing.Drawing2D.GraphicsPath)path).AddArc(rect,
             startAngle, sweepAngle);
 
-        internal static void CloseFigure2(object path) => ((System.Drawing.Drawing2D.GraphicsPath)path).CloseFigure();
+        internal static void CloseFigure(object path) => ((System.Drawing.Drawing2D.GraphicsPath)path).CloseFigure();
 
         internal static object CreatePath(Rectangle rect, int radius) {
             return CreateRoundedPath(rect, radius);
