@@ -9,7 +9,7 @@ namespace Rendering {
         [DllImport("User32.dll")] static extern bool ReleaseDC(IntPtr hWnd, IntPtr hDC);
 
         public static Rectangle GetShadowBounds(Rectangle rect, PenWrapper penWrapper = null, int shadowSize = 0, int offsetX = 0, int offsetY = 0) {
-            if (penWrapper != null) rect = ApplyOptions(penWrapper, rect);
+            if (penWrapper != null) rect = InflateByPen(penWrapper, rect);
             Rectangle shadow = InflateRectangle(rect, shadowSize);
             shadow.Offset(offsetX, offsetY);
             return UnionRectangles(rect, shadow);
@@ -95,13 +95,13 @@ namespace Rendering {
         }
 
         public static void DrawPath(object graphics, object path, Brush brush = null, PenWrapper penWrapper = null) {
-            if (penWrapper != null && IsOptionsSet(penWrapper) && IsEnabled(penWrapper)) {
+            if (penWrapper != null && HasVisiblePen(penWrapper) && IsEnabled(penWrapper)) {
                 DrawPathWithPen(graphics, GetPen(penWrapper), path);
             }
 
             if (brush != null) FillPathWithBrush(graphics, brush, path);
 
-            if (penWrapper != null && IsOptionsSet(penWrapper) && !IsEnabled(penWrapper)) {
+            if (penWrapper != null && HasVisiblePen(penWrapper) && !IsEnabled(penWrapper)) {
                 DrawPathWithPen(graphics, GetPen(penWrapper), path);
             }
         }
@@ -157,8 +157,8 @@ namespace Rendering {
                     imgDataTemp = (System.Drawing.Imaging.BitmapData)LockBitmap(imgTemp, new Rectangle(0, 0, GetImageWidth(imgTemp), GetImageHeight(imgTemp)),
                         System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 
-                    BlurPixelRow(imgDataTemp, radius, color);
-                    BlurPixelRow(imgDataTemp, radius, color);
+                    Blur(imgDataTemp, radius, color);
+                    Blur(imgDataTemp, radius, color);
                 } finally {
                     UnlockBitmap(imgTemp, imgDataTemp);
                 }
@@ -295,7 +295,7 @@ namespace Rendering {
             internal static object LockBitmap(object bitmap, Rectangle rect, System.Drawing.Imaging.ImageLockMode mode, System.Drawing.Imaging.PixelFormat format) =>
                 ((Bitmap)bitmap).LockBits(rect, mode, format);
 
-            internal static void BlurPixelRow(object imgData, int radius, Color color) {
+            internal static void Blur(object imgData, int radius, Color color) {
                 BoxBlur(imgData, radius, color);
             }
 
@@ -318,7 +318,7 @@ namespace Rendering {
             }
         }
 
-        internal static Rectangle ApplyOptions(object penWrapper, Rectangle rect) => ((PenWrapper)penWrapper).InflateBounds(rect);
+        internal static Rectangle InflateByPen(object penWrapper, Rectangle rect) => ((PenWrapper)penWrapper).InflateBounds(rect);
 
         internal static Rectangle InflateRectangle(Rectangle rect, int radius) {
             return ShadowRenderer.InflateBounds(rect, radius);
@@ -366,8 +366,8 @@ namespace Rendering {
 
         internal static void DisposeObject(object value) => ((IDisposable)value).Dispose();
 
-        internal static bool IsOptionsSet(object penWrapper) {
-            return PenWrapper.IsPenWrapper(penWrapper);
+        internal static bool HasVisiblePen(object penWrapper) {
+            return PenWrapper.IsVisiblePen(penWrapper);
         }
 
         internal static bool IsEnabled(object penWrapper) => ((PenWrapper)penWrapper).GetEnabled();

@@ -125,7 +125,7 @@ namespace App.Rendering
 			return color.A > 0;
 		}
 
-		public static bool IsPenWrapper(object value)
+		public static bool IsVisiblePen(object value)
 		{
 			return value != null && PenWrapper.IsVisibleOf(value);
 		}
