@@ -6,9 +6,9 @@ namespace App.Rendering
 {
 	internal class PenWrapper : IDisposable
 	{
-		private object compoundArray;
+		private float[] compoundArray;
 
-		private readonly object pen;
+		private readonly Pen pen;
 
 		private DrawState mode;
 
@@ -23,24 +23,24 @@ namespace App.Rendering
 			switch (this.mode)
 			{
 				case DrawState.Inside:
-					((float[])this.compoundArray)[0] = 0.5f;
-					((float[])this.compoundArray)[1] = 1f;
+					this.compoundArray[0] = 0.5f;
+					this.compoundArray[1] = 1f;
 					break;
 				case DrawState.Outside:
-					((float[])this.compoundArray)[0] = 0f;
-					((float[])this.compoundArray)[1] = 0.5f;
+					this.compoundArray[0] = 0f;
+					this.compoundArray[1] = 0.5f;
 					break;
 				default:
-					((float[])this.compoundArray)[0] = 0.25f;
-					((float[])this.compoundArray)[1] = 0.75f;
+					this.compoundArray[0] = 0.25f;
+					this.compoundArray[1] = 0.75f;
 					break;
 			}
-			return (float[])this.compoundArray;
+			return this.compoundArray;
 		}
 
 		public Pen Pen()
 		{
-			return (Pen)this.pen;
+			return this.pen;
 		}
 
 		public int GetThickness()
@@ -50,7 +50,7 @@ namespace App.Rendering
 
 		public void SetThickness(int value)
 		{
-			PenWrapper.SetPenWidth(this.Pen(), (float)(value * 2));
+			PenWrapper.SetPenWidth(this.Pen(), value * 2);
 		}
 
 		public Color GetColor()
@@ -107,7 +107,7 @@ namespace App.Rendering
 		{
 			this.pen = (clone ? ((Pen)PenWrapper.ClonePen(source)) : source);
 			PenWrapper.SetPenAlignment(this.pen, PenAlignment.Center);
-			PenWrapper.SetPenWidth(this.pen, (float)PenWrapper.ToInt(PenWrapper.GetPenWidth(this.pen) * 2f));
+			PenWrapper.SetPenWidth(this.pen, PenWrapper.ToInt(PenWrapper.GetPenWidth(this.pen) * 2f));
 			PenWrapper.SetCompoundArray(this.pen, this.GetCompoundArray());
 		}
 
@@ -121,8 +121,7 @@ namespace App.Rendering
 			{
 				return true;
 			}
-			Color color = this.GetColor();
-			return color.A > 0;
+			return this.GetColor().A > 0;
 		}
 
 		public static bool IsVisiblePen(object value)
