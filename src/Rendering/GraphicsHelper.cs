@@ -25,7 +25,7 @@ namespace Rendering {
 
             try {
                 hdc = GetDC(IntPtr.Zero);
-                g = (Graphics)GraphicsFromHdc(hdc);
+                g = GraphicsFromHdc(hdc);
                 SetPixelOffsetMode(g, System.Drawing.Drawing2D.PixelOffsetMode.HighQuality);
                 return MeasureString(g, text, font, layoutArea, format);
             } finally {
@@ -59,10 +59,10 @@ namespace Rendering {
             return roundPath;
         }
 
-        public static void DrawShadow(object graphics, Rectangle rect, object brush, object penWrapper, int radius, Color shadowColor, int shadowSize = 0, int offsetX = 0,
+        public static void DrawShadow(object graphics, Rectangle rect, Brush brush, PenWrapper penWrapper, int radius, Color shadowColor, int shadowSize = 0, int offsetX = 0,
             int offsetY = 0) {
             if (shadowColor.A == 0 || (shadowSize == 0 && offsetX == 0 && offsetY == 0)) {
-                DrawRoundedRectangle(graphics, rect, (Brush)brush, (PenWrapper)penWrapper, radius);
+                DrawRoundedRectangle(graphics, rect, brush, penWrapper, radius);
                 return;
             }
 
@@ -70,14 +70,14 @@ namespace Rendering {
             Bitmap shadow = null;
 
             try {
-                path = (System.Drawing.Drawing2D.GraphicsPath)CreatePath(rect, radius);
+                path = CreatePath(rect, radius);
                 shadow = ShadowRenderer.RenderShadow(path, shadowColor, shadowSize);
 
                 Rectangle r = InflateRectangle(rect, shadowSize);
                 r.Offset(offsetX, offsetY);
 
                 DrawImage(graphics, shadow, r.Location);
-                DrawPath(graphics, path, (Brush)brush, (PenWrapper)penWrapper);
+                DrawPath(graphics, path, brush, penWrapper);
             } finally {
                 if (path != null) DisposePath(path);
                 if (shadow != null) DisposeImage(shadow);
@@ -85,7 +85,7 @@ namespace Rendering {
         }
 
         public static void DrawRoundedRectangle(object graphics, Rectangle r, Brush brush = null, PenWrapper penWrapper = null, int radius = 0) {
-            var path = (System.Drawing.Drawing2D.GraphicsPath)CreatePath(r, radius);
+            var path = CreatePath(r, radius);
 
             try {
                 DrawPath(graphics, path, brush, penWrapper);
@@ -328,7 +328,7 @@ namespace Rendering {
             return Rectangle.Union(first, second);
         }
 
-        internal static object GraphicsFromHdc(IntPtr hdc) {
+        internal static Graphics GraphicsFromHdc(IntPtr hdc) {
             return Graphics.FromHdc(hdc);
         }
 
@@ -354,7 +354,7 @@ namespace Rendering {
 
         internal static void CloseFigure(object path) => ((System.Drawing.Drawing2D.GraphicsPath)path).CloseFigure();
 
-        internal static object CreatePath(Rectangle rect, int radius) {
+        internal static System.Drawing.Drawing2D.GraphicsPath CreatePath(Rectangle rect, int radius) {
             return CreateRoundedPath(rect, radius);
         }
 
