@@ -138,7 +138,7 @@ namespace Rendering {
                     TransformPath(pathTemp, matrix);
 
                     brush = new SolidBrush(color);
-                    gTemp = (Graphics)GraphicsFromImage(imgTemp);
+                    gTemp = GraphicsFromImage(imgTemp);
                     SetSmoothingMode(gTemp, System.Drawing.Drawing2D.SmoothingMode.HighQuality);
                     SetPixelOffsetMode(gTemp, System.Drawing.Drawing2D.PixelOffsetMode.HighQuality);
                     FillPath(gTemp, brush, pathTemp);
@@ -154,7 +154,7 @@ namespace Rendering {
                 System.Drawing.Imaging.BitmapData imgDataTemp = null;
 
                 try {
-                    imgDataTemp = (System.Drawing.Imaging.BitmapData)LockBitmap(imgTemp, new Rectangle(0, 0, GetImageWidth(imgTemp), GetImageHeight(imgTemp)),
+                    imgDataTemp = LockBitmap(imgTemp, new Rectangle(0, 0, GetImageWidth(imgTemp), GetImageHeight(imgTemp)),
                         System.Drawing.Imaging.ImageLockMode.ReadWrite, System.Drawing.Imaging.PixelFormat.Format32bppArgb);
 
                     Blur(imgDataTemp, radius, color);
@@ -270,7 +270,7 @@ namespace Rendering {
 
             internal static void TransformPath(object path, object matrix) => ((System.Drawing.Drawing2D.GraphicsPath)path).Transform((System.Drawing.Drawing2D.Matrix)matrix);
 
-            internal static object GraphicsFromImage(object image) {
+            internal static Graphics GraphicsFromImage(object image) {
                 return Graphics.FromImage((Image)image);
             }
 
@@ -292,7 +292,7 @@ namespace Rendering {
 
             internal static int GetImageHeight(object image) => ((Image)image).Height;
 
-            internal static object LockBitmap(object bitmap, Rectangle rect, System.Drawing.Imaging.ImageLockMode mode, System.Drawing.Imaging.PixelFormat format) =>
+            internal static System.Drawing.Imaging.BitmapData LockBitmap(object bitmap, Rectangle rect, System.Drawing.Imaging.ImageLockMode mode, System.Drawing.Imaging.PixelFormat format) =>
                 ((Bitmap)bitmap).LockBits(rect, mode, format);
 
             internal static void Blur(object imgData, int radius, Color color) {
